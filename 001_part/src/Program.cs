@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+
+namespace FullDemo
+{
+    public class Program
+    {
+        public static string OCP_Key = "YOUR_OCP_APIM_SUBSCRIPTION_KEY";
+        public static string ApplicationID = "YOUR_APPLICATION_ID";
+
+        public static PostitCommon.CallInfo callInfo = new PostitCommon.CallInfo();
+
+        // ****** Http Client for HTTPs Call ******* ***********************************
+        public static System.Net.Http.HttpClient httpClient = new System.Net.Http.HttpClient();
+
+        static void Main(string[] args)
+        {
+
+            PostitCommon.Log.LogFile = @"c:\temp\demo.log";
+
+            // First need to Authorise with Vendor API Portal for your token
+            string _vendorManagementToken = VMC.VMCToken.VendorManagementToken(httpClient);
+
+            string DeXDir = "";
+            string ORDir = "";
+
+            // I need to know the organisationId - So use the Vendor Management API
+            PostitCommon.Call getSchools = new PostitCommon.Call($"https://rap.sims.co.uk/api/v1/partner/{ApplicationID}/GetSiteByApplication");
+
+            // Runs call and gets data returned
+            string bbb = getSchools.Execute(_vendorManagementToken, httpClient, "");
+            var mySchools = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Customer>>(bbb);
+
+            foreach (var school in mySchools)
+            {
+                PostitCommon.Call getOrgCredentials = new PostitCommon.Call($"https://rap.sims.co.uk/api/v1/partner/{ApplicationID}/{school.OrganisationId}/Clients");
+
+                // Runs call and gets data returned
+                string ccc = getOrgCredentials.Execute(_vendorManagementToken, httpClient, "");
+
+                var myOrgCred = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Credential>>(ccc);
+
+                foreach (var cred in myOrgCred)
+                {
+                    if (cred.ClientId.Contains("oneroster"))
+                        ORDir = VMC.SchoolTokens.SchoolOneRosterDataAccessToken(httpClient
+                                        , cred.ClientId
+                                        , cred.Secret
+                                        , school.OrganisationId.ToString()
+                                        );
+                }
+
+                OneRosterExamples.orStudents o1 = new OneRosterExamples.orStudents();
+                var Students = o1.GetValues(ORDir, OCP_Key, httpClient);
+
+                GetMyOneRosterData grd = new GetMyOneRosterData();
+                grd.Load(httpClient, ORDir, OCP_Key);
+            }
+        }
+    }
+}
