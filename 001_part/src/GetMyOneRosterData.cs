@@ -1,5 +1,4 @@
 using OneRosterExamples;
-using OneRosterExamples.BaseClass;
 using System.Net.Http;
 
 namespace FullDemo

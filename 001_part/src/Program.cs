@@ -11,7 +11,7 @@ namespace FullDemo
         public static PostitCommon.CallInfo callInfo = new PostitCommon.CallInfo();
 
         // ****** Http Client for HTTPs Call ******* ***********************************
-        public static System.Net.Http.HttpClient httpClient = new System.Net.Http.HttpClient();
+        public static System.Net.Http.HttpClient httpClient = new System.Net.Http.HttpClient(new PostitCommon.SimsHostHandler());
 
         static void Main(string[] args)
         {

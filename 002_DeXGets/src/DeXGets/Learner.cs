@@ -15,6 +15,7 @@ namespace DeXGets
     public class BaseLookups : BaseClass
     {
         public Guid ExternalID;
+        [Newtonsoft.Json.JsonProperty("LookupType")]
         public string Type;
         public string Description;
 
