@@ -40,6 +40,7 @@ namespace FullDemo
 
                 var myOrgCred = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Credential>>(ccc);
 
+                ORDir = "";
                 foreach (var cred in myOrgCred)
                 {
                     if (cred.ClientId.Contains("oneroster"))
@@ -49,6 +50,8 @@ namespace FullDemo
                                         , school.OrganisationId.ToString()
                                         );
                 }
+                if (string.IsNullOrEmpty(ORDir))
+                    continue;
 
                 OneRosterExamples.orStudents o1 = new OneRosterExamples.orStudents();
                 var Students = o1.GetValues(ORDir, OCP_Key, httpClient);

@@ -28,6 +28,11 @@ public class BaseClass
     {
     }
 
+    public class RootOrg
+    {
+        public List<School> orgs { get; set; }
+    }
+
     public class AcademicSession
     {
         public string sourcedId { get; set; }
@@ -36,6 +41,11 @@ public class BaseClass
         public DateTime startDate { get; set; }
         public DateTime endDate { get; set; }
         public string schoolYear { get; set; }
+    }
+
+    public class RootAcademicSession
+    {
+        public List<AcademicSession> academicSessions { get; set; }
     }
 
     public class User

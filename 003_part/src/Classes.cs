@@ -24,7 +24,7 @@ namespace OneRosterExamples
             public string classCode { get; set; }
             public string classType { get; set; }
             public string location { get; set; }
-            public string course { get; set; }
+            public object course { get; set; }
             public List<BaseClass.Org> orgs { get; set; }
             public List<object> grades { get; set; }
             public List<object> subjects { get; set; }

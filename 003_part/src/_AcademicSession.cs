@@ -29,7 +29,7 @@ namespace OneRosterExamples
 
             try
             {
-                lstResults = JsonConvert.DeserializeObject<List<BaseClass.AcademicSession>>(response);
+                lstResults = JsonConvert.DeserializeObject<BaseClass.RootAcademicSession>(response).academicSessions;
                 foreach (var item in lstResults)
                 {
                     results.Add(item.sourcedId, item);
@@ -40,7 +40,7 @@ namespace OneRosterExamples
                     offset += pageSize;
                     url = Helper.SetURL(GetType, offset, pageSize);
                     response = BaseClass.DoCall(url, token, httpClient, key);
-                    lstResults = JsonConvert.DeserializeObject<List<BaseClass.AcademicSession>>(response);
+                    lstResults = JsonConvert.DeserializeObject<BaseClass.RootAcademicSession>(response).academicSessions;
                     foreach (var item in lstResults)
                     {
                         results.Add(item.sourcedId, item);

@@ -20,7 +20,7 @@ namespace OneRosterExamples
             {
                 if (response != "{\"orgs\":[]}")
                 {
-                    results = JsonConvert.DeserializeObject<List<School>>(response);
+                    results = JsonConvert.DeserializeObject<RootOrg>(response).orgs;
                 }
             }
             catch

@@ -68,16 +68,15 @@ app.MapGet("/ims/oneroster/v1p1/{collection}", (string collection, HttpRequest r
         "students" => ("users", "role", "student", "users"),
         "classes" => ("classes", null, null, "classes"),
         "enrollments" => ("enrollments", null, null, "enrollments"),
-        "academicsessions" => ("academicSessions", null, null, null),
-        "terms" => ("academicSessions", "type", "term", null),
-        "gradingperiods" => ("academicSessions", "type", "gradingPeriod", null),
-        "schools" => ("orgs", "type", "school", null),
+        "academicsessions" => ("academicSessions", null, null, "academicSessions"),
+        "terms" => ("academicSessions", "type", "term", "academicSessions"),
+        "gradingperiods" => ("academicSessions", "type", "gradingPeriod", "academicSessions"),
+        "schools" => ("orgs", "type", "school", "orgs"),
         _ => ("", null, null, null)
     };
     var items = site["oneroster"]![list]?.AsArray().Where(i => field == null || (string?)i![field] == value);
     if (items == null) return Results.NotFound();
     var page = new JsonArray(items.Skip(Number(request, "offset", 0)).Take(Number(request, "limit", 100)).Select(i => i!.DeepClone()).ToArray());
-    if (list == "orgs" && page.Count == 0) return Json(new JsonObject { ["orgs"] = new JsonArray() });
     return Json(wrap == null ? page : new JsonObject { [wrap] = page });
 });
 

@@ -27,9 +27,9 @@ namespace FullDemo.Tests
         }
 
         [Fact]
-        public void AcademicSessionsAreReadFromABareArray()
+        public void AcademicSessionsAreReadFromTheirWrappedList()
         {
-            var server = new FakeServer(r => "[{\"sourcedId\":\"t1\",\"title\":\"Autumn\",\"type\":\"term\",\"startDate\":\"2026-09-01\",\"endDate\":\"2026-12-18\",\"schoolYear\":\"2027\"}]");
+            var server = new FakeServer(r => "{\"academicSessions\":[{\"sourcedId\":\"t1\",\"title\":\"Autumn\",\"type\":\"term\",\"startDate\":\"2026-09-01\",\"endDate\":\"2026-12-18\",\"schoolYear\":\"2027\"}]}");
 
             var terms = new orTerms().GetValues("tok", "key", server.Client());
 
@@ -41,7 +41,7 @@ namespace FullDemo.Tests
         [Fact]
         public void ClassesAreReadFromTheirWrappedList()
         {
-            var server = new FakeServer(r => "{\"classes\":[{\"sourcedId\":\"c1\",\"title\":\"7M\",\"school\":{\"sourcedId\":\"org1\"},\"terms\":[{\"sourcedId\":\"t1\"}]}]}");
+            var server = new FakeServer(r => "{\"classes\":[{\"sourcedId\":\"c1\",\"title\":\"7M\",\"course\":{\"sourcedId\":\"co1\",\"type\":\"course\"},\"school\":{\"sourcedId\":\"org1\"},\"terms\":[{\"sourcedId\":\"t1\"}]}]}");
 
             var classes = new Classes().GetValues("tok", "key", server.Client());
 
@@ -65,11 +65,12 @@ namespace FullDemo.Tests
         }
 
         [Fact]
-        public void SchoolsAreAListEmptyForNoOrgsAndAnErrorForABodyThatIsNotJson()
+        public void SchoolsAreReadFromTheOrgsListEmptyForNoOrgsAndAnErrorForABodyThatIsNotJson()
         {
             Enrolments.ErrorMessage = "";
-            var schools = Enrolments.GetValues("tok", "key", new FakeServer(r => "[{\"sourcedId\":\"org1\",\"name\":\"Oakfield\",\"type\":\"school\"}]").Client());
+            var schools = Enrolments.GetValues("tok", "key", new FakeServer(r => "{\"orgs\":[{\"sourcedId\":\"org1\",\"name\":\"Oakfield\",\"type\":\"school\"}]}").Client());
             Assert.Equal("Oakfield", schools.Single().name);
+            Assert.Equal("", Enrolments.ErrorMessage);
 
             Assert.Empty(Enrolments.GetValues("tok", "key", new FakeServer(r => "{\"orgs\":[]}").Client()));
             Assert.Equal("", Enrolments.ErrorMessage);

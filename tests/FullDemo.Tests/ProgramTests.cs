@@ -9,9 +9,10 @@ namespace FullDemo.Tests
     public class ProgramTests
     {
         [Fact]
-        public void MainReadsEachSchoolsOneRosterDataWithItsOwnToken()
+        public void MainReadsEachSchoolsOneRosterDataWithItsOwnTokenAndNoneForASchoolWithoutAOneRosterClient()
         {
             string[] schools = { Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            string noOneRoster = Guid.NewGuid().ToString();
             var server = new FakeServer(r =>
             {
                 string path = r.RequestUri.AbsolutePath;
@@ -22,11 +23,15 @@ namespace FullDemo.Tests
                 }
                 if (path.EndsWith("/GetSiteByApplication"))
                 {
-                    return "[" + string.Join(",", schools.Select(s => "{\"OrganisationId\":\"" + s + "\"}")) + "]";
+                    return "[" + string.Join(",", new[] { schools[0], noOneRoster, schools[1] }.Select(s => "{\"OrganisationId\":\"" + s + "\"}")) + "]";
                 }
                 if (path.EndsWith("/Clients"))
                 {
                     string org = path.Split('/')[5];
+                    if (org == noOneRoster)
+                    {
+                        return "[{\"ClientId\":\"" + org + "-dex\",\"Secret\":\"x\"}]";
+                    }
                     return "[{\"ClientId\":\"" + org + "-dex\",\"Secret\":\"x\"},{\"ClientId\":\"" + org + "-oneroster\",\"Secret\":\"y\"}]";
                 }
                 string collection = path.Split('/').Last();
@@ -35,7 +40,7 @@ namespace FullDemo.Tests
                     "Users" or "Teachers" or "Students" => "{\"users\":[]}",
                     "classes" => "{\"classes\":[]}",
                     "enrollments" => "{\"enrollments\":[]}",
-                    _ => "[]"
+                    _ => "{\"academicSessions\":[]}"
                 };
             });
             var realClient = Program.httpClient;
@@ -52,6 +57,8 @@ namespace FullDemo.Tests
             Assert.Equal("https://sts.sims.co.uk/connect/token", server.Requests[0].RequestUri.AbsoluteUri);
             Assert.Equal("https://rap.sims.co.uk/api/v1/partner/" + Program.ApplicationID + "/GetSiteByApplication", server.Requests[1].RequestUri.AbsoluteUri);
             Assert.Equal("Bearer token-vendor", server.Requests[1].Headers.Authorization.ToString());
+            Assert.Contains(server.Requests, r => r.RequestUri.AbsolutePath.EndsWith(noOneRoster + "/Clients"));
+            Assert.Equal(2 * 9, server.Requests.Count(r => r.RequestUri.Host == "oneroster.sims.co.uk"));
             foreach (string school in schools)
             {
                 Assert.Contains(server.Requests, r => r.RequestUri.AbsolutePath.EndsWith(school + "/Clients") && r.Headers.Authorization.Parameter == "token-vendor");
