@@ -60,24 +60,24 @@ app.MapGet("/ims/oneroster/v1p1/{collection}", (string collection, HttpRequest r
 {
     var site = SiteOf(OrgOf(request));
     if (site == null) return Unauthorized();
-    // collection -> the list it reads, the field and value it is chosen by, and the name it is wrapped in
-    (string list, string? field, string? value, string? wrap) = collection.ToLowerInvariant() switch
+    // collection -> the list it reads and is wrapped in, and the field and value it is chosen by
+    (string list, string? field, string? value) = collection.ToLowerInvariant() switch
     {
-        "users" => ("users", null, null, "users"),
-        "teachers" => ("users", "role", "teacher", "users"),
-        "students" => ("users", "role", "student", "users"),
-        "classes" => ("classes", null, null, "classes"),
-        "enrollments" => ("enrollments", null, null, "enrollments"),
-        "academicsessions" => ("academicSessions", null, null, "academicSessions"),
-        "terms" => ("academicSessions", "type", "term", "academicSessions"),
-        "gradingperiods" => ("academicSessions", "type", "gradingPeriod", "academicSessions"),
-        "schools" => ("orgs", "type", "school", "orgs"),
-        _ => ("", null, null, null)
+        "users" => ("users", null, null),
+        "teachers" => ("users", "role", "teacher"),
+        "students" => ("users", "role", "student"),
+        "classes" => ("classes", null, null),
+        "enrollments" => ("enrollments", null, null),
+        "academicsessions" => ("academicSessions", null, null),
+        "terms" => ("academicSessions", "type", "term"),
+        "gradingperiods" => ("academicSessions", "type", "gradingPeriod"),
+        "schools" => ("orgs", "type", "school"),
+        _ => ("", null, null)
     };
     var items = site["oneroster"]![list]?.AsArray().Where(i => field == null || (string?)i![field] == value);
     if (items == null) return Results.NotFound();
     var page = new JsonArray(items.Skip(Number(request, "offset", 0)).Take(Number(request, "limit", 100)).Select(i => i!.DeepClone()).ToArray());
-    return Json(wrap == null ? page : new JsonObject { [wrap] = page });
+    return Json(new JsonObject { [list] = page });
 });
 
 app.MapGet("/ssli01/{service}/V3/{entity}", (string service, string entity, HttpRequest request) =>
