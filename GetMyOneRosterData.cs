@@ -14,26 +14,26 @@ namespace FullDemo
             Classes classes = new Classes();
             var Classes = classes.GetValues(token, key, httpClient);
 
-            _BaseUsers bu = new orUsers();
-            var Users = bu.GetValues(token, key, httpClient);
+            _BaseUsers users = new orUsers();
+            var Users = users.GetValues(token, key, httpClient);
 
-            _BaseUsers bt = new orTeachers();
-            var Teachers = bt.GetValues(token, key, httpClient);
+            _BaseUsers teachers = new orTeachers();
+            var Teachers = teachers.GetValues(token, key, httpClient);
 
-            _BaseUsers bs = new orStudents();
-            var Students = bs.GetValues(token, key, httpClient);
+            _BaseUsers students = new orStudents();
+            var Students = students.GetValues(token, key, httpClient);
 
-            _AcademicSession ba = new orAcademicSession();
-            var AcademicSessions = ba.GetValues(token, key, httpClient);
+            _AcademicSession academicSessions = new orAcademicSession();
+            var AcademicSessions = academicSessions.GetValues(token, key, httpClient);
 
-            _AcademicSession bar = new orTerms();
-            var Terms = bar.GetValues(token, key, httpClient);
+            _AcademicSession terms = new orTerms();
+            var Terms = terms.GetValues(token, key, httpClient);
 
-            _AcademicSession bag = new orGradingPeriods();
-            var GradingPeriods = bag.GetValues(token, key, httpClient);
+            _AcademicSession gradingPeriods = new orGradingPeriods();
+            var GradingPeriods = gradingPeriods.GetValues(token, key, httpClient);
 
-            orEnrollments be = new orEnrollments();
-            var Enrollments = be.GetValues(token, key, httpClient);
+            orEnrollments enrollments = new orEnrollments();
+            var Enrollments = enrollments.GetValues(token, key, httpClient);
         }
     }
 

@@ -21,43 +21,42 @@ namespace FullDemo
             // First need to Authorise with Vendor API Portal for your token
             string _vendorManagementToken = VMC.VMCToken.VendorManagementToken(httpClient);
 
-            string DeXDir = "";
-            string ORDir = "";
+            string oneRosterToken = "";
 
             // I need to know the organisationId - So use the Vendor Management API
             PostitCommon.Call getSchools = new PostitCommon.Call($"https://rap.sims.co.uk/api/v1/partner/{ApplicationID}/GetSiteByApplication");
 
             // Runs call and gets data returned
-            string bbb = getSchools.Execute(_vendorManagementToken, httpClient, "");
-            var mySchools = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Customer>>(bbb);
+            string schoolsJson = getSchools.Execute(_vendorManagementToken, httpClient, "");
+            var mySchools = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Customer>>(schoolsJson);
 
             foreach (var school in mySchools)
             {
                 PostitCommon.Call getOrgCredentials = new PostitCommon.Call($"https://rap.sims.co.uk/api/v1/partner/{ApplicationID}/{school.OrganisationId}/Clients");
 
                 // Runs call and gets data returned
-                string ccc = getOrgCredentials.Execute(_vendorManagementToken, httpClient, "");
+                string credentialsJson = getOrgCredentials.Execute(_vendorManagementToken, httpClient, "");
 
-                var myOrgCred = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Credential>>(ccc);
+                var myOrgCred = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Credential>>(credentialsJson);
 
-                ORDir = "";
+                oneRosterToken = "";
                 foreach (var cred in myOrgCred)
                 {
                     if (cred.ClientId.Contains("oneroster"))
-                        ORDir = VMC.SchoolTokens.SchoolOneRosterDataAccessToken(httpClient
+                        oneRosterToken = VMC.SchoolTokens.SchoolOneRosterDataAccessToken(httpClient
                                         , cred.ClientId
                                         , cred.Secret
                                         , school.OrganisationId.ToString()
                                         );
                 }
-                if (string.IsNullOrEmpty(ORDir))
+                if (string.IsNullOrEmpty(oneRosterToken))
                     continue;
 
-                OneRosterExamples.orStudents o1 = new OneRosterExamples.orStudents();
-                var Students = o1.GetValues(ORDir, OCP_Key, httpClient);
+                OneRosterExamples.orStudents students = new OneRosterExamples.orStudents();
+                var Students = students.GetValues(oneRosterToken, OCP_Key, httpClient);
 
-                GetMyOneRosterData grd = new GetMyOneRosterData();
-                grd.Load(httpClient, ORDir, OCP_Key);
+                GetMyOneRosterData oneRosterData = new GetMyOneRosterData();
+                oneRosterData.Load(httpClient, oneRosterToken, OCP_Key);
             }
         }
     }
