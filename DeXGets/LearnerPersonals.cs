@@ -11,7 +11,7 @@ namespace DeXGets
             public Guid ExternalID;
             public DateTime? DateOfBirth;
             [Newtonsoft.Json.JsonProperty("LegalSurname")]
-            public string LegalSurame;
+            public string LegalSurname;
             public string LegalForename;
             public DateTime? DateOfDeath;
         }

@@ -34,7 +34,7 @@ namespace FullDemo.Tests
             var learners = new LearnerPersonals().GetValues("tok", "key", server.Client());
 
             Assert.StartsWith(Root + "Learner/V3/LearnerPersonals?$select=", server.Requests.Single().RequestUri.AbsoluteUri);
-            Assert.Equal("Brown", learners[First].LegalSurame);
+            Assert.Equal("Brown", learners[First].LegalSurname);
             Assert.Equal(new DateTime(2019, 3, 2), learners[First].DateOfBirth);
         }
 
