@@ -48,9 +48,7 @@ namespace PostitCommon
             rs.Wait();
 
             string raw = rs.Result;
-            var j = JsonConvert.DeserializeObject(raw);
-
-            JObject o = JObject.Parse(j.ToString());
+            JObject o = JObject.Parse(raw);
 
             Token = (string)o.SelectToken("access_token");
         }
@@ -106,7 +104,7 @@ namespace PostitCommon
                 reqTask.Wait();
                 HttpResponseMessage response = reqTask.Result;
                 Task<string> read = response.Content.ReadAsStringAsync();
-                result = read.Result.ToString();
+                result = read.Result;
             }
             catch(Exception e)
             {
@@ -153,7 +151,7 @@ namespace PostitCommon
                 reqTask.Wait();
                 HttpResponseMessage response = reqTask.Result;
                 Task<string> read = response.Content.ReadAsStringAsync();
-                result = read.Result.ToString();
+                result = read.Result;
 
             }
             catch(Exception e)
@@ -194,7 +192,7 @@ namespace PostitCommon
                 reqTask.Wait();
                 HttpResponseMessage response = reqTask.Result;
                 Task<string> read = response.Content.ReadAsStringAsync();
-                result = read.Result.ToString();
+                result = read.Result;
 
             }
             catch(Exception e)
