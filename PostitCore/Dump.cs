@@ -53,8 +53,8 @@ namespace PostitCore
         }
         public static void OpenFiles()
         {
-            Process PDP = new Process();
-            PDP.StartInfo.FileName = @"C:\Program Files (x86)\Microsoft Visual Studio\2019\Enterprise\Common7\IDE\devenv.exe";
+            Process Proc = new Process();
+            Proc.StartInfo.FileName = @"C:\Program Files (x86)\Microsoft Visual Studio\2019\Enterprise\Common7\IDE\devenv.exe";
 
             string args = "";
             foreach(var f in Files)
@@ -65,8 +65,8 @@ namespace PostitCore
                 }
                 args += "\"" + f + "\"";
             }
-            PDP.StartInfo.Arguments = args;
-            PDP.Start();
+            Proc.StartInfo.Arguments = args;
+            Proc.Start();
         }
     }
 }
