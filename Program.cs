@@ -21,8 +21,6 @@ namespace FullDemo
             // First need to Authorise with Vendor API Portal for your token
             string _vendorManagementToken = VMC.VMCToken.VendorManagementToken(httpClient);
 
-            string oneRosterToken = "";
-
             // I need to know the organisationId - So use the Vendor Management API
             PostitCommon.Call getSchools = new PostitCommon.Call($"https://rap.sims.co.uk/api/v1/partner/{ApplicationID}/GetSiteByApplication");
 
@@ -39,7 +37,7 @@ namespace FullDemo
 
                 var myOrgCred = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VMC.Credential>>(credentialsJson);
 
-                oneRosterToken = "";
+                string oneRosterToken = "";
                 foreach (var cred in myOrgCred)
                 {
                     if (cred.ClientId.Contains("oneroster"))
